@@ -1,0 +1,3 @@
+namespace Installer.Core.Models;
+
+public record DriverDataBundle(InfFile InfFile, Device? Device);

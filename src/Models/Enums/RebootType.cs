@@ -1,0 +1,7 @@
+namespace Installer.Core.Models.Enums;
+
+public enum RebootType
+{
+    NoReboot,
+    FinalReboot
+}

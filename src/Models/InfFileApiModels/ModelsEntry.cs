@@ -1,0 +1,3 @@
+namespace Installer.Core.Models.InfFileApiModels;
+
+public record ModelsEntry(string InstallSectionName);

@@ -1,0 +1,5 @@
+namespace Installer.Core.Services.GeneralHelpers.SystemHelpers;
+
+public interface IProcessWrappers
+{
+}

@@ -1,0 +1,6 @@
+namespace Installer.Core.Services.Security.LoggerSecurityService;
+
+public interface ILoggerSecurityService
+{
+    void SecureFiles(IEnumerable<string> loggerFilePathsToSecure);
+}
