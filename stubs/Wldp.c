@@ -13,6 +13,7 @@
 static uint16_t setting_names[MAX_SETTINGS][MAX_SETTING_LENGTH];
 static int setting_enabled[MAX_SETTINGS];
 static int setting_count;
+static int query_result = S_OK;
 
 static int find_setting(const uint16_t *setting)
 {
@@ -30,7 +31,7 @@ int WldpQueryPolicySettingEnabled2(const uint16_t *setting, int *enabled)
 {
 	int index = find_setting(setting);
 	*enabled = index >= 0 && setting_enabled[index];
-	return S_OK;
+	return query_result;
 }
 
 /* Not a Wldp function: lets a test turn a policy setting on or off. */
@@ -49,4 +50,10 @@ int SetStandInPolicySetting(const uint16_t *setting, int enabled)
 	}
 	setting_enabled[index] = enabled;
 	return S_OK;
+}
+
+/* Not a Wldp function: lets a test make each query return the given code. */
+void SetStandInQueryResult(int result)
+{
+	query_result = result;
 }

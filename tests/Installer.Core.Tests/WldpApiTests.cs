@@ -11,6 +11,9 @@ public class WldpApiTests
     [DllImport("Wldp.dll", CharSet = CharSet.Unicode)]
     private static extern int SetStandInPolicySetting(string setting, bool enabled);
 
+    [DllImport("Wldp.dll")]
+    private static extern void SetStandInQueryResult(int result);
+
     [Fact]
     public void SacStatusIsDecidedByTrustModeThenPerfMode()
     {
@@ -23,5 +26,16 @@ public class WldpApiTests
 
         SetStandInPolicySetting(PerfMode, true);
         Assert.Equal(SACStatus.SACStatus_Enabled, WldpApi.GetSACStatus());
+    }
+
+    [Fact]
+    public void SacStatusIsUnknownWhenThePolicyQueryFails()
+    {
+        SetStandInQueryResult(unchecked((int)0x80070032)); // ERROR_NOT_SUPPORTED as an HRESULT
+        try {
+            Assert.Null(WldpApi.GetSACStatus());
+        } finally {
+            SetStandInQueryResult(0);
+        }
     }
 }

@@ -25,8 +25,9 @@ namespace Installer.Core.WindowsApi.WldpApi
 				bool evlPolicyEnabled = false;
 				bool sacPolicyEnabled = false;
 
-				WldpQueryPolicySettingEnabled2("VerifiedAndReputablePerfMode", out evlPolicyEnabled);
-				WldpQueryPolicySettingEnabled2("VerifiedAndReputableTrustMode", out sacPolicyEnabled);
+				// A failure code leaves the status unknown, so it goes to the handler below.
+				Marshal.ThrowExceptionForHR(WldpQueryPolicySettingEnabled2("VerifiedAndReputablePerfMode", out evlPolicyEnabled));
+				Marshal.ThrowExceptionForHR(WldpQueryPolicySettingEnabled2("VerifiedAndReputableTrustMode", out sacPolicyEnabled));
 				// Trust mode decides first: when it is off, the result is Disabled whatever perf
 				// mode reports. Trust on with perf off gives Evaluation, and both on gives
 				// Enabled.
