@@ -40,7 +40,7 @@ public static class User32
 	{
 		// The two ByValTStr fields marshal as exactly 32 chars, so they start as 32 NUL
 		// characters.
-		DEVMODE1 structType = new DEVMODE1
+		DEVMODE1 devMode = new DEVMODE1
 		{
 			dmDeviceName = new string(new char[32]),
 			dmFormName = new string(new char[32])
@@ -49,10 +49,10 @@ public static class User32
 		// EnumDisplaySettings needs dmSize set first. No CharSet is given, so the ANSI entry
 		// points are used and Marshal.SizeOf measures the strings as single-byte chars. checked
 		// throws OverflowException if the size does not fit in a short.
-		structType.dmSize = checked((short)Marshal.SizeOf(structType));
+		devMode.dmSize = checked((short)Marshal.SizeOf(devMode));
 
 		//validate devmode values
-		if (EnumDisplaySettings(null, EnumCurrentSettings, ref structType) == 0)
+		if (EnumDisplaySettings(null, EnumCurrentSettings, ref devMode) == 0)
 		{
 			// Failing to read the current mode is reported as FailureButContinue instead of
 			// throwing.
@@ -60,13 +60,13 @@ public static class User32
 		}
 
 		// Zero keeps the current value, so width 1920 with height 0 changes only the width.
-		if (width != 0) structType.dmPelsWidth = width;
-		if (height != 0) structType.dmPelsHeight = height;
-		if (bitsPerPx != 0) structType.dmBitsPerPel = bitsPerPx;
-		if (frameRate != 0) structType.dmDisplayFrequency = frameRate;
+		if (width != 0) devMode.dmPelsWidth = width;
+		if (height != 0) devMode.dmPelsHeight = height;
+		if (bitsPerPx != 0) devMode.dmBitsPerPel = bitsPerPx;
+		if (frameRate != 0) devMode.dmDisplayFrequency = frameRate;
 
 		//test screen resolution
-		int result = ChangeDisplaySettings(ref structType, CdsTest);
+		int result = ChangeDisplaySettings(ref devMode, CdsTest);
 		// Only -1 throws. Other non-success codes from the test still go on to the registry
 		// update.
 		if (result == DispChangeFailed)
@@ -75,7 +75,7 @@ public static class User32
 		}
 
 		//apply new screen resolution
-		result = ChangeDisplaySettings(ref structType, CdsUpdateregistry);
+		result = ChangeDisplaySettings(ref devMode, CdsUpdateregistry);
 		switch (result)
 		{
 			case DispChangeSuccessful:
