@@ -80,10 +80,10 @@ public class LoggerSecurityService : ILoggerSecurityService
             return false;
         }
 
-        bool checkIfThisIsNotStandardLink = Kernel32Api.IsReparsePoint(directoryPath);
+        bool isReparsePoint = Kernel32Api.IsReparsePoint(directoryPath);
 
         // Either check is enough: the Kernel32 reparse flag or a resolvable link target.
-        return checkIfThisIsNotStandardLink || Directory.ResolveLinkTarget(directoryPath!, true) != null;
+        return isReparsePoint || Directory.ResolveLinkTarget(directoryPath!, true) != null;
     }
 
 	public static bool IsFileReparsePoint(string? filePath)
@@ -93,9 +93,7 @@ public class LoggerSecurityService : ILoggerSecurityService
 			return false;
 		}
 
-		bool checkIfReparsePoint = File.ResolveLinkTarget(filePath, true) != null;
-
-		return checkIfReparsePoint;
+		return File.ResolveLinkTarget(filePath, true) != null;
 	}
 
 	private bool IsFileHardlink(string filePath)
@@ -105,9 +103,7 @@ public class LoggerSecurityService : ILoggerSecurityService
 				return false;
 			}
 
-			bool checkIfHardlink = Kernel32Api.IsFileHardlink(filePath);
-
-			return checkIfHardlink;
+			return Kernel32Api.IsFileHardlink(filePath);
 		}
 		catch (Exception exception) {
 			Logger.Exception(exception, "Something went wrong while checking if file is a reparsepoint/hardlink/symlink/junction. Path = \"" + (filePath ?? "NULL") + "\"");
