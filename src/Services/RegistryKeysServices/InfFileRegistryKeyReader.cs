@@ -88,10 +88,9 @@ public class InfFileRegistryKeyReader : IInfFileRegistryKeyReader
             return string.Empty;
         }
 
-        string mainDdInstallSectionName = _compatibilityValidationManager
-                                              .MatchingModelsEntryForDevice(driverDataBundle.Device, driverDataBundle.InfFile)?.InstallSectionName
-                                          ?? string.Empty;
-        return mainDdInstallSectionName;
+        return _compatibilityValidationManager
+               .MatchingModelsEntryForDevice(driverDataBundle.Device, driverDataBundle.InfFile)?.InstallSectionName
+               ?? string.Empty;
     }
 
     private void AddMainDdInstallSectionRegistryEntries(DDInstallSection mainDdInstallSection)
